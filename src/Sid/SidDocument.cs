@@ -247,3 +247,91 @@ namespace Obtanix.Sid.Descriptors
         IDataTypeDescriptor DeviceDataType { get;}
     }
 }//namespace
+
+namespace Obtanix.Sid
+{
+    using System.IO;
+    using System.Linq;
+    using System.Xml.Linq;
+
+    /// <summary>
+    /// A SID document read whole from its XML in the constructor.
+    /// </summary>
+    public class SidDocument : ISidDocument
+    {
+        private readonly XElement root;
+        private readonly Dictionary<string, ParameterDescriptor> parameterDescriptors = new Dictionary<string, ParameterDescriptor>();
+        private readonly Dictionary<string, LookupTableDescriptor> lookupTableDescriptors = new Dictionary<string, LookupTableDescriptor>();
+        private readonly Dictionary<string, ParameterDescriptor> arrayDescriptors = new Dictionary<string, ParameterDescriptor>();
+        private readonly Dictionary<string, GroupDescriptor> groupDescriptors = new Dictionary<string, GroupDescriptor>();
+
+        public SidDocument(Stream inStream) : this(XDocument.Load(inStream)) { }
+
+        public SidDocument(string sidFilePath) : this(XDocument.Load(sidFilePath)) { }
+
+        private SidDocument(XDocument document)
+        {
+            root = document.Root;
+            foreach (XElement element in root.Elements("Parameter"))
+            {
+                parameterDescriptors[(string)element.Attribute("Name")] = new ParameterDescriptor(element, (string)element.Attribute("Name"));
+            }
+            foreach (XElement element in root.Elements("LookupTable"))
+            {
+                LookupTableDescriptor lookupTable = new LookupTableDescriptor(element);
+                lookupTableDescriptors[lookupTable.Name.ToString()] = lookupTable;
+                foreach (ParameterDescriptor array in lookupTable.IndexArrayDescriptors.Append(lookupTable.OutputArrayDescriptor))
+                {
+                    arrayDescriptors[array.Name.ToString()] = array;
+                }
+            }
+            foreach (XElement element in root.Elements("Group"))
+            {
+                groupDescriptors[(string)element.Attribute("Name")] = new GroupDescriptor(element);
+            }
+            Settings = parameterDescriptors.Values.Where(p => p.IsSetting).Cast<IParameterDescriptor>()
+                .Concat(lookupTableDescriptors.Values.Where(t => t.IsSetting)).ToList();
+        }
+
+        private bool Flag(string name) => (bool?)root.Attribute(name) ?? false;
+
+        public string Specification => (string)root.Attribute("Specification");
+        public ApplicationIdentifier Identifier => null;
+        public uint? IdentifierAddress => (uint?)root.Attribute("IdentifierAddress");
+        public string ApplicationDescription => (string)root.Attribute("Description");
+        public NonVolatileProtocolType NonVolatileProtocol =>
+            root.Attribute("NonVolatileProtocol") == null ? default : Enum.Parse<NonVolatileProtocolType>((string)root.Attribute("NonVolatileProtocol"));
+        public IDictionary ParameterDescriptors => parameterDescriptors;
+        public IDictionary LookupTableDescriptors => lookupTableDescriptors;
+        public IDictionary ArrayDescriptors => arrayDescriptors;
+        public IEnumerable<IParameterDescriptor> Settings { get; }
+        public SecurityDescriptor SecurityDescriptor => null;
+        public bool SupportsServlinkSecurity => Flag("SupportsServlinkSecurity");
+        public bool SupportsXcpSecurity => Flag("SupportsXcpSecurity");
+        public IDictionary GroupDescriptors => groupDescriptors;
+        public bool SupportsGroups => groupDescriptors.Count > 0;
+        public IDictionary FunctionDescriptors { get; } = new Hashtable();
+        public IDictionary EventStatusDescriptors { get; } = new Hashtable();
+        public IDictionary BitVectorEventDescriptors { get; } = new Hashtable();
+        public IDictionary LogicManagerDescriptors { get; } = new Hashtable();
+        public Dictionary<ParameterName, StructureParameterDescriptor> StructureParameterDescriptors { get; } = new Dictionary<ParameterName, StructureParameterDescriptor>();
+        public IFunctionDescriptor NonVolatileGroupSaveFunction => null;
+        public FunctionDescriptor NonVolatileGroupPrepareFunction => null;
+        public bool StrictSpecificationCompatibility => Flag("StrictSpecificationCompatibility");
+        public bool AllowPartialSettingsCreation => Flag("AllowPartialSettingsCreation");
+        public bool AllowSettingsGroupCombinations => Flag("AllowSettingsGroupCombinations");
+        public bool EnforceStrictSettingsConversion => Flag("EnforceStrictSettingsConversion");
+        public bool AllowSettingsCreationFromDefaultValues => Flag("AllowSettingsCreationFromDefaultValues");
+        public uint[] NonVolatileGroupIds =>
+            ((string)root.Attribute("NonVolatileGroupIds") ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(uint.Parse).ToArray();
+        public bool IsMostSignificantByteFirst => Flag("IsMostSignificantByteFirst");
+        public XcpApplicationProtocolConfiguration XcpApplicationProtocolConfiguration => null;
+        public FunctionCommandDescriptor LockIOCommand => null;
+        public bool SupportsShutdownDefinition => Flag("SupportsShutdownDefinition");
+
+        /// <summary>
+        /// Releases nothing: the document was read whole in the constructor.
+        /// </summary>
+        public void Dispose() { }
+    }
+}

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Obtanix.SidParameterMapper;
 using Obtanix.SettingsConversion;
+using Obtanix.Sid;
 
 namespace Obtanix.SidAnalyzer
 {
