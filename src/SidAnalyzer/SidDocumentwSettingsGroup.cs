@@ -206,10 +206,37 @@ namespace Obtanix.SidAnalyzer
         /// <param name="differencesCallback">Callback handler that processes detected differences.</param>
         public void CompareSettingsGroups(SidDocument otherSidDocument, ISidDifferencesCallbackExtended differencesCallback)
         {
+            foreach (ParameterDescriptor iterationPD in ParameterDescriptors.Values)
+            {
+                ParameterDescriptor otherPD = (ParameterDescriptor)otherSidDocument.ParameterDescriptors[iterationPD.Name.ToString()];
+                if (otherPD == null)
+                { continue; }
+                // The other document's settings groups of the parameter; the default one when it is in none.
+                HashSet<string> otherSettingsGroups = new HashSet<string>();
+                foreach (GroupDescriptor groupDescriptor in otherSidDocument.GroupDescriptors.Values)
+                {
+                    foreach (ParameterName parameterName in groupDescriptor.ParameterNames)
+                    {
+                        if (parameterName.EscapedName == iterationPD.Name.EscapedName)
+                        { otherSettingsGroups.Add(groupDescriptor.ToString()); }
+                    }
+                }
+                if (otherSettingsGroups.Count == 0)
+                { otherSettingsGroups.Add(defaultSettingsGroupName); }
+                if (!otherSettingsGroups.SetEquals(GetParameterSettingsGroups(iterationPD)))
+                {
+                    differencesCallback.ParameterChanged(iterationPD, otherPD, new List<ParameterDifferenceTypeExtended>() { ParameterDifferenceTypeExtended.SettingsGroup });
+                }
+            }
         }
 
         public void CompareSettingsGroups(SidDocument otherSidDocument, ISidDifferencesCallback differencesCallback)
         {
+            // ParameterDifferenceType has no settings-group kind, so only an extended callback hears the differences.
+            if (differencesCallback is ISidDifferencesCallbackExtended extendedCallback)
+            {
+                CompareSettingsGroups(otherSidDocument, extendedCallback);
+            }
         }//CompareSettingsGroups
 
         /// <summary>

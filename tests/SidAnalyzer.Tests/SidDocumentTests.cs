@@ -95,5 +95,16 @@ namespace SidAnalyzer.Tests
             sid.SelectSettings(callback);
             Assert.Equal(sid.ParameterDescriptors.Keys.Cast<string>().Append("Curve").Select(name => name + " RangeToCheck"), callback.Heard);
         }
+
+        [Fact]
+        public void CompareSettingsGroupsReportsParametersThatChangeGroup()
+        {
+            const string parameters = "<Parameter Name='A' Handle='1' Type='Int16' Setting='true'/><Parameter Name='B' Handle='2' Type='Int16' Setting='true'/>";
+            SidDocumentwSettingsGroups reference = TestSid.Read("<Sid>" + parameters + "<Group Name='G1'><Member Name='A'/><Member Name='B'/></Group></Sid>");
+            SidDocument other = TestSid.Read("<Sid>" + parameters + "<Group Name='G2'><Member Name='A'/></Group><Group Name='G1'><Member Name='B'/></Group></Sid>");
+            RecordingCallback callback = new RecordingCallback();
+            reference.CompareSettingsGroups(other, callback);
+            Assert.Equal(new[] { "changed A/A SettingsGroup" }, callback.Heard);
+        }
     }
 }
