@@ -131,6 +131,8 @@ namespace Obtanix.SidAnalyzer
                 case (ParameterExistenceState.NotInSource):
                     if (IsMappedValueAccessible(bitFieldMapData))
                     {
+                        // A mapping that matches no source value keeps the default.
+                        SetDefaultValue(ref _valueToBeSet, bitFieldName, bitFieldMapData);
                         ValueFromMap(ref _valueToBeSet, bitFieldMapData);
                     }
                     else

@@ -128,8 +128,8 @@ namespace Obtanix.SidAnalyzer
 
         /// <summary>
         /// Each pair that does not strictly increase is reset to the defaults for both positions.
-        /// For example, [1,3,3,5] with defaults [0,2,4,6] becomes [1,2,4,5]. Pairs are checked once
-        /// from left to right, so a reset can leave an earlier pair still out of order.
+        /// For example, [1,3,3,5] with defaults [0,2,4,6] becomes [1,2,4,5]. When a reset changes the
+        /// first position of a pair, the pair before it is checked again.
         /// </summary>
         private void SetMonotonicity(ref IList<IConvertible> indexArray, IList<IConvertible> indexArrayDefault)
         {
@@ -137,8 +137,10 @@ namespace Obtanix.SidAnalyzer
             {
                 if (indexArray[i].ToDouble(CultureInfo.InvariantCulture) >= indexArray[i + 1].ToDouble(CultureInfo.InvariantCulture))
                 {
+                    bool isFirstChanged = !indexArray[i].Equals(indexArrayDefault[i]);
                     indexArray[i] = indexArrayDefault[i];
                     indexArray[i + 1] = indexArrayDefault[i + 1];
+                    if (isFirstChanged && i > 0) { i -= 2; }
                 }
             }
 

@@ -44,10 +44,9 @@ namespace Obtanix.SidAnalyzer
             ParameterExistenceState paramExistenceState = CheckParameterExistenceState();
             if (paramExistenceState == ParameterExistenceState.InSource)
             {
-                // A source value is read directly only when there is no map. With map data, the
-                // value stays 0 unless the map can be applied.
-                if (parameterMapData == null)
-                { _valueToBeSet = SettingsAccess.SourceBasicSetting(parameterName).Value; }
+                // The source value is read first. With map data, the mapped value replaces it when
+                // the map can be applied, otherwise the default does.
+                _valueToBeSet = SettingsAccess.SourceBasicSetting(parameterName).Value;
             }
             switch (paramExistenceState)
             {
@@ -55,6 +54,10 @@ namespace Obtanix.SidAnalyzer
                     if (IsMappedValueAccessible(parameterMapData))
                     {
                         ValueFromMap(ref _valueToBeSet, parameterMapData);
+                    }
+                    else if (parameterMapData != null)
+                    {
+                        SetDefaultValue(ref _valueToBeSet, parameterMapData);
                     }
                     _previousValue = _valueToBeSet;
                     // Source values are clamped without notifying the user. Only the NotInSource
@@ -69,6 +72,8 @@ namespace Obtanix.SidAnalyzer
                 case (ParameterExistenceState.NotInSource):
                     if (IsMappedValueAccessible(parameterMapData))
                     {
+                        // A mapping that matches no source value keeps the default.
+                        SetDefaultValue(ref _valueToBeSet, parameterMapData);
                         ValueFromMap(ref _valueToBeSet, parameterMapData);
                     }
                     else

@@ -153,9 +153,7 @@ namespace Obtanix.SidAnalyzer
         /// <returns>The descriptor corresponding to the handle, or null if the handle is not found.</returns>
         public ParameterDescriptor GetParameterDescriptorFromHandle(uint? handle)
         {
-            // A null handle makes Dictionary throw ArgumentNullException instead of returning
-            // null.
-            if (handledParameter.TryGetValue(handle, out ParameterDescriptor settingsHanddledParameter))
+            if (handle != null && handledParameter.TryGetValue(handle, out ParameterDescriptor settingsHanddledParameter))
             {
                 return settingsHanddledParameter;
             }

@@ -66,6 +66,8 @@ namespace Obtanix.SidAnalyzer
                 case ParameterExistenceState.NotInSource:
                     if (IsMappedValueAccessible(parameterMapData))
                     {
+                        // A mapping that matches no source value keeps the default.
+                        SetDefaultValue(ref _valueToBeSet, parameterMapData);
                         ValueFromMap(ref _valueToBeSet, parameterMapData);
                     }
                     else

@@ -52,6 +52,13 @@ namespace SidAnalyzer.Tests
             settings = Source();
             Convert(settings, "Pump.Pressure");
             Assert.Equal("100", Target(settings, "Pump.Pressure"));
+
+            // In the source, but the map's source setting is missing: the default is written.
+            ConversionElement missingSource = new ConversionElement();
+            missingSource.SourceParameter.Name = "Old.Pressure";
+            settings = Source("Pump.Pressure=80");
+            Convert(settings, "Pump.Pressure", mapData: new List<ConversionElement> { missingSource });
+            Assert.Equal("100", Target(settings, "Pump.Pressure"));
         }
 
         [Fact]
@@ -76,6 +83,15 @@ namespace SidAnalyzer.Tests
             Assert.Equal(1, messages.WarningCount);
             Assert.Equal(0, messages.ErrorCount);
             Assert.Equal("Pump.Mode: 7 was out of range and is set to Auto.", ((ConversionMessages)messages).Warnings.Single());
+
+            // Not in the source, and no mapping matches the source value: the default is written.
+            ConversionElement modeMap = new ConversionElement();
+            modeMap.SourceParameter.Name = "Old.Mode";
+            modeMap.Action.Type = ActionElementTypes.MapEnumeration;
+            modeMap.Mappings.List.Add(new MappingElement { SourceValue = "0", TargetValue = "Off" });
+            settings = Source("Old.Mode=5");
+            Convert(settings, "Pump.Mode", mapData: new List<ConversionElement> { modeMap });
+            Assert.Equal("Auto", Target(settings, "Pump.Mode"));
         }
 
         [Fact]
