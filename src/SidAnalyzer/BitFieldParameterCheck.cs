@@ -29,7 +29,7 @@ namespace Obtanix.SidAnalyzer
             {
                 return ParameterExistenceState.OutsideCurrentSettingsGroup;
             }
-            else if (ExistInSource(ParameterDescriptor.Name.EscapedName.ToString() + "-" + bitFieldName))
+            else if (ExistInSource(ParameterDescriptor.Name.EscapedName + "-" + bitFieldName))
             {
                 return ParameterExistenceState.InSource;
             }
@@ -53,7 +53,7 @@ namespace Obtanix.SidAnalyzer
             {
                 if (ParameterDescriptor.InitialValue != null)
                 {
-                    IConvertible intValue = ParameterDescriptor.InitialValue.AsInt();
+                    int intValue = ParameterDescriptor.InitialValue.AsInt();
                     BitFieldDescriptor[] bitFields = (ParameterDescriptor.DataTypeDescriptor as BitFieldsDescriptor).GetFields();
                     int index = -1;
                     foreach (BitFieldDescriptor bitField in bitFields)
@@ -65,7 +65,7 @@ namespace Obtanix.SidAnalyzer
                         }
                     }
                     // When no field matches, index stays -1.
-                    valueToBeSet = (SidDifferencesUtils.IsBitSet<int>((int)intValue, index));
+                    valueToBeSet = SidDifferencesUtils.IsBitSet(intValue, index);
                 }
             }
         }
@@ -83,8 +83,8 @@ namespace Obtanix.SidAnalyzer
             {
                 // The result is stored in a public field, so it holds the last field's map data
                 // after the loop.
-                bitFieldMapData = GetBitFieldMapData(bitField.Name.ToString());
-                ConvertBit(bitField.Name.ToString(), bitFieldMapData);
+                bitFieldMapData = GetBitFieldMapData(bitField.Name);
+                ConvertBit(bitField.Name, bitFieldMapData);
             }
         }
 
@@ -93,7 +93,7 @@ namespace Obtanix.SidAnalyzer
             // Reset for each field, so that a field with no source value and no default still gets
             // written as false (0).
             _valueToBeSet = 0;
-            string parameterName = ParameterDescriptor.Name.EscapedName.ToString() + "-" + bitFieldName;
+            string parameterName = ParameterDescriptor.Name.EscapedName + "-" + bitFieldName;
             switch (CheckParameterExistenceState(bitFieldName))
             {
                 case (ParameterExistenceState.InSource):

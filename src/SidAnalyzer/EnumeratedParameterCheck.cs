@@ -29,7 +29,7 @@ namespace Obtanix.SidAnalyzer
             // This instance is reused across calls, so the value is reset and a leftover from an
             // earlier parameter never reaches the target.
             _valueToBeSet = 0;
-            string parameterName = ParameterDescriptor.Name.EscapedName.ToString();
+            string parameterName = ParameterDescriptor.Name.EscapedName;
             switch (CheckParameterExistenceState())
             {
                 case (ParameterExistenceState.InSource):
@@ -91,8 +91,7 @@ namespace Obtanix.SidAnalyzer
             switch (parameterMapData.Action.Type)
             {
                 case (ActionElementTypes.Constant):
-                    string stringvalueToBeSet = parameterMapData.Action.ConstantValue;
-                    valueToBeSet = ((ParameterDescriptor.DataTypeDescriptor as EnumeratedIntegerDescriptor).Enumeration.ConvertToPrimitive(new TextValue(stringvalueToBeSet)));
+                    valueToBeSet = (ParameterDescriptor.DataTypeDescriptor as EnumeratedIntegerDescriptor).Enumeration.ConvertToPrimitive(new TextValue(parameterMapData.Action.ConstantValue));
                     break;
 
                 case (ActionElementTypes.MapValue):
@@ -107,7 +106,7 @@ namespace Obtanix.SidAnalyzer
                         // keeps whatever value it had before this call.
                         if (mapping.SourceValue == sourceParameterValue.ToString())
                         {
-                            valueToBeSet = ((ParameterDescriptor.DataTypeDescriptor as EnumeratedIntegerDescriptor).Enumeration.ConvertToPrimitive(new TextValue(mapping.TargetValue)));
+                            valueToBeSet = (ParameterDescriptor.DataTypeDescriptor as EnumeratedIntegerDescriptor).Enumeration.ConvertToPrimitive(new TextValue(mapping.TargetValue));
                             // This break leaves only the foreach, so the first matching mapping
                             // wins.
                             break;
@@ -164,7 +163,7 @@ namespace Obtanix.SidAnalyzer
 
         private bool IsInteger(IConvertible valueToBeSet)
         {
-            return Int32.TryParse(valueToBeSet.ToString(CultureInfo.InvariantCulture), out int result);
+            return Int32.TryParse(valueToBeSet.ToString(CultureInfo.InvariantCulture), out _);
         }
     }
 }

@@ -34,7 +34,7 @@ namespace Obtanix.SidAnalyzer
         public override void Convert(ISettingsAccess2 settingsAccess, ConversionMessages userMessages, ConverterData converterData, List<ConversionElement> mapData)
         {
             base.Convert(settingsAccess, userMessages, converterData, mapData);
-            string paramName = lookupTableDescriptor.Name.EscapedName.ToString();
+            string paramName = lookupTableDescriptor.Name.EscapedName;
             ParameterExistenceState parameterState = CheckParameterExistenceState();
             switch (parameterState)
             {
@@ -64,7 +64,7 @@ namespace Obtanix.SidAnalyzer
             List<IConvertible> outputArray = new List<IConvertible>();
             foreach (ParameterDescriptor indexArrayDescriptor in lookupTableDescriptor.IndexArrayDescriptors)
             {
-                string indexName = indexArrayDescriptor.Name.EscapedName.ToString();
+                string indexName = indexArrayDescriptor.Name.EscapedName;
                 int indexArraySize = (indexArrayDescriptor.DataTypeDescriptor as MultiParameterArrayDescriptor).Size;
                 IList<IConvertible> indexArrayList = new List<IConvertible>();
                 IList<IConvertible> indexArrayListDefault = new List<IConvertible>();
@@ -72,10 +72,10 @@ namespace Obtanix.SidAnalyzer
                 {
                     IConvertible descriptorValue = 0;
                     GetMultiParameterArrayValue(ref descriptorValue, indexArrayDescriptor, i);
-                    (indexArrayList as List<IConvertible>).Add(descriptorValue.ToString());
+                    indexArrayList.Add(descriptorValue.ToString());
                     IConvertible descriptorDefaultValue = 0;
                     GetMultiParameterArrayDefaultValue(ref descriptorDefaultValue, indexArrayDescriptor, i);
-                    (indexArrayListDefault as List<IConvertible>).Add(descriptorDefaultValue.ToString());
+                    indexArrayListDefault.Add(descriptorDefaultValue.ToString());
                 }
                 // Each index array is forced into strictly ascending order before it is added.
                 SetMonotonicity(ref indexArrayList, indexArrayListDefault);
@@ -90,13 +90,13 @@ namespace Obtanix.SidAnalyzer
             }
 
             // The output array is not checked for monotonicity.
-            settingsAccess.AddTargetLookupTableSetting(lookupTableDescriptor.Name.EscapedName.ToString(), outputArray, indexArrayDictionary);
+            settingsAccess.AddTargetLookupTableSetting(lookupTableDescriptor.Name.EscapedName, outputArray, indexArrayDictionary);
         }
 
         private void GetMultiParameterArrayValue(ref IConvertible descriptorValue, ParameterDescriptor arrayDescriptor, int index)
         {
             ParameterDescriptor parameterDescriptor = GetParameterDescriptor(arrayDescriptor, index);
-            descriptorValue = SettingsAccess.TargetBasicSetting(parameterDescriptor.Name.EscapedName.ToString()).Value;
+            descriptorValue = SettingsAccess.TargetBasicSetting(parameterDescriptor.Name.EscapedName).Value;
             EvaluateDescriptorValue(ref descriptorValue, arrayDescriptor);
         }
 
@@ -113,7 +113,7 @@ namespace Obtanix.SidAnalyzer
         private ParameterDescriptor GetParameterDescriptor(ParameterDescriptor arrayDescriptor, int index)
         {
             MultiParameterArrayDescriptor descriptor = arrayDescriptor.DataTypeDescriptor as MultiParameterArrayDescriptor;
-            uint? parameterHandle = (descriptor.ElementDescriptors[index] as MultiParamArrayElementDescriptor).CommunicationProperties.ServlinkHandle;
+            uint? parameterHandle = descriptor.ElementDescriptors[index].CommunicationProperties.ServlinkHandle;
             return handledParameter[parameterHandle];
         }
 

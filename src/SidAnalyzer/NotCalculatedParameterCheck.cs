@@ -40,7 +40,7 @@ namespace Obtanix.SidAnalyzer
         {
             base.Convert(settingsAccess, userMessages, converterData, mapData);
             _valueToBeSet = 0;
-            string parameterName = ParameterDescriptor.Name.EscapedName.ToString();
+            string parameterName = ParameterDescriptor.Name.EscapedName;
             ParameterExistenceState paramExistenceState = CheckParameterExistenceState();
             if (paramExistenceState == ParameterExistenceState.InSource)
             {

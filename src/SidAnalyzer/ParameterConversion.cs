@@ -79,7 +79,7 @@ namespace Obtanix.SidAnalyzer
             {
                 return ParameterExistenceState.OutsideCurrentSettingsGroup;
             }
-            else if (ExistInSource(ParameterDescriptor.Name.EscapedName.ToString()))
+            else if (ExistInSource(ParameterDescriptor.Name.EscapedName))
             {
                 return ParameterExistenceState.InSource;
             }

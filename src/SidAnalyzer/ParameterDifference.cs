@@ -25,7 +25,7 @@ namespace Obtanix.SidAnalyzer
         /// <summary>
         /// This reads through ParameterDescriptor, so it throws if the descriptor is null.
         /// </summary>
-        public string ParameterName => ParameterDescriptor.Name.EscapedName.ToString();
+        public string ParameterName => ParameterDescriptor.Name.EscapedName;
         public abstract List<string> Notes { get; }
 
         protected ParameterDifference(string originalSidSpec, string otherSidSpec,

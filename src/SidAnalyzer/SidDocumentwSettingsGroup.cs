@@ -274,7 +274,7 @@ namespace Obtanix.SidAnalyzer
                 {
                     // The first group seen creates the list. A parameter in n groups gets n names,
                     // and it gets a repeated name if a group lists it twice.
-                    if (!settingsGroups.TryGetValue(parameterName.EscapedName, out List<string> groupNames))
+                    if (!settingsGroups.TryGetValue(parameterName.EscapedName, out _))
                     {
                         settingsGroups[parameterName.EscapedName] = new List<string>();
                     }
@@ -335,10 +335,9 @@ namespace Obtanix.SidAnalyzer
                     //Selecting parameter descriptors where the ServlinkHandle is not read only.
                     if (!(iterationPD.IsReadOnly))
                     {
-                        uint? nullableServlinkHandle = iterationPD.CommunicationProperties.ServlinkHandle;
                         // A later parameter with the same handle replaces an earlier one. A null
                         // handle throws ArgumentNullException.
-                        handledParameter[nullableServlinkHandle] = iterationPD;
+                        handledParameter[iterationPD.CommunicationProperties.ServlinkHandle] = iterationPD;
                     }//if !isReadOnly
                 }//if !isdDerivedParameter
             }//foreach
@@ -356,7 +355,7 @@ namespace Obtanix.SidAnalyzer
                 // field that is not a setting, is Other. A setting that is the base of a derived
                 // parameter is BaseNumeric before its data type is even looked at.
                 if (!(iterationPD == null || iterationPD.IsSetting) ||
-                   (iterationPD is StructureFieldParameterDescriptor && !((StructureFieldParameterDescriptor)iterationPD).IsSetting))
+                   (iterationPD is StructureFieldParameterDescriptor && !iterationPD.IsSetting))
                 {
                     parameterDescriptorType[iterationPD.Name.ToString()] = ParameterDescriptorType.Other;
                 }

@@ -27,7 +27,7 @@ namespace Obtanix.SidAnalyzer
             // Cleared so that a value left by an earlier Convert call on this instance is never
             // written again.
             _valueToBeSet = "";
-            string targetParameterName = ParameterDescriptor.Name.EscapedName.ToString();
+            string targetParameterName = ParameterDescriptor.Name.EscapedName;
             string defaultValue = "";
             if (ParameterDescriptor.InitialValue != null)
             {
