@@ -27,7 +27,7 @@ namespace Obtanix.SidAnalyzer
 
         public ConversionElement parameterMapData;
 
-        public ParameterDescriptor ParameterDescriptor { get; set; }
+        public new ParameterDescriptor ParameterDescriptor { get; set; }
 
         public override List<string> Notes => null;
 
