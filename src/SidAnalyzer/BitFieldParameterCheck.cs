@@ -75,9 +75,9 @@ namespace Obtanix.SidAnalyzer
             base.Convert(settingsAccess, userMessages, converterData, mapData);
             // The map entry with an empty SubName describes the whole parameter. It is converted
             // as a non-calculated numeric value.
-            List<ConversionElement> enableBitMapData = new List<ConversionElement>{ GetBitFieldMapData("") };
-            NotCalculatedParameterCheck enableBitCheck = new NotCalculatedParameterCheck(OtherSidSpecfication, ParameterDescriptor, SettingsGroupsDescriptors);
-            enableBitCheck.Convert(settingsAccess, userMessages, converterData, enableBitMapData);
+            List<ConversionElement> wholeParameterMapData = new List<ConversionElement>{ GetBitFieldMapData("") };
+            NotCalculatedParameterCheck wholeParameterCheck = new NotCalculatedParameterCheck(OtherSidSpecfication, ParameterDescriptor, SettingsGroupsDescriptors);
+            wholeParameterCheck.Convert(settingsAccess, userMessages, converterData, wholeParameterMapData);
             BitFieldDescriptor[] bitFields = (ParameterDescriptor.DataTypeDescriptor as BitFieldsDescriptor).GetFields();
             foreach (BitFieldDescriptor bitField in bitFields)
             {
@@ -157,10 +157,10 @@ namespace Obtanix.SidAnalyzer
         {
             if (MapData != null)
             {
-                foreach (ConversionElement bitField in MapData)
+                foreach (ConversionElement mapEntry in MapData)
                 {
-                    if (bitField.TargetParameter.SubName == bitFieldName)
-                    { return bitField; }
+                    if (mapEntry.TargetParameter.SubName == bitFieldName)
+                    { return mapEntry; }
                 }
             }
             return null;

@@ -65,10 +65,10 @@ namespace Obtanix.SidAnalyzer
         private ISidDifference CreateCalculatedParameterCheck()
         {
             ParameterDescriptor baseParameter = targetSidDoc.GetBaseParameterDescriptor(parameterDescriptor);
-            List<string> settingsGroupsDescriptorDifferences = targetSidDoc.GetParameterSettingsGroups(baseParameter);
-            var notCalculatedDifference = new NotCalculatedParameterCheck(specification, baseParameter, settingsGroupsDescriptorDifferences);
+            List<string> baseParameterSettingsGroups = targetSidDoc.GetParameterSettingsGroups(baseParameter);
+            var baseParameterCheck = new NotCalculatedParameterCheck(specification, baseParameter, baseParameterSettingsGroups);
 
-            return new CalculatedParameterCheck(specification, parameterDescriptor, notCalculatedDifference, settingsGroupsOfParameter);
+            return new CalculatedParameterCheck(specification, parameterDescriptor, baseParameterCheck, settingsGroupsOfParameter);
         }
 
 

@@ -153,9 +153,9 @@ namespace Obtanix.SidAnalyzer
         /// <returns>The descriptor corresponding to the handle, or null if the handle is not found.</returns>
         public ParameterDescriptor GetParameterDescriptorFromHandle(uint? handle)
         {
-            if (handle != null && handledParameter.TryGetValue(handle, out ParameterDescriptor settingsHanddledParameter))
+            if (handle != null && handledParameter.TryGetValue(handle, out ParameterDescriptor handledParameterDescriptor))
             {
-                return settingsHanddledParameter;
+                return handledParameterDescriptor;
             }
             return null;
         }//GetParameterDescriptorFromHandle
@@ -173,9 +173,9 @@ namespace Obtanix.SidAnalyzer
         }//HasCalculatedParameter
 
         /// <summary>
-        /// Return whether the parameter name given has a calculated numeric representation.
+        /// Return whether the parameter descriptor given is calculated from a base parameter.
         /// </summary>
-        /// <param name="parameterName">Some Parameter Name.</param>
+        /// <param name="parameterDescriptor">Some Parameter Descriptor.</param>
         /// <returns>True if BaseParameter contains the parameter name. False if it does not.</returns>
         public bool HasBaseParameter(ParameterDescriptor parameterDescriptor)
         {
@@ -318,7 +318,7 @@ namespace Obtanix.SidAnalyzer
                     }//foreach
                 }//iterationPD is derived
             }//foreach
-        }//SelectcurrentBaseParameters
+        }//SelectBaseParameters
 
         /// <summary>
         /// Select the parameter descriptors that can be used to read/write from Servlink (exclude derived
@@ -345,7 +345,7 @@ namespace Obtanix.SidAnalyzer
 
         /// <summary>
         /// Select the parameter descriptor type and store it in a dictionary for fast lookup.
-        /// Uses member variable descriptorType.
+        /// Uses member variable parameterDescriptorType.
         /// </summary>
         void SelectParameterTypes()
         {
